@@ -128,10 +128,17 @@ public static class Scene
         Engine.EndFrame();
     }
 
+    // The weapon models that are shown, by name.
+    public static string[] Shown()
+    {
+        var p = player.SPlayerProperties;
+        return new[] { p.GunTT, p.GunMachine, p.RL }.Where(g => g.activeSelf).Select(g => g.name).ToArray();
+    }
+
     public static string State()
     {
         var p = player.SPlayerProperties;
-        var shown = new[] { p.GunTT, p.GunMachine, p.RL }.FirstOrDefault(g => g.activeSelf)?.name ?? "none";
+        var shown = Shown().FirstOrDefault() ?? "none";
         return $"t={Time.time:0.00} weapon={player.SelWeapon} shown={shown} pistol={player.DplayerGunBurst} " +
             $"gun={player.playerGunBurst}/{player.countReload} rockets={player.counterRL} health={p.playerHealth} " +
             $"paused={PlayerRotation.isPause} scope={PlayerRotation.isSnipper} fov={player.GetComponent<Camera>().fieldOfView}";

@@ -36,8 +36,6 @@ public class PlayerRotationTests
         for (int i = 0; i < shots; i++) Run("wait 0.2", Fire);
     }
 
-    string[] Shown() => new[] { properties.GunTT, properties.GunMachine, properties.RL }.Where(g => g.activeSelf).Select(g => g.name).ToArray();
-
     [Fact]
     public void StartSetsUpThePlayer()
     {
@@ -68,7 +66,7 @@ public class PlayerRotationTests
     public void MachineGunFiresReloadsAndRunsDry()
     {
         Click("texSecGun");
-        Assert.Equal(new[] { "GunMachine" }, Shown());
+        Assert.Equal(new[] { "GunMachine" }, Scene.Shown());
         Assert.Equal(2, PlayerPrefs.values["SelectedGun"]);
         Run(Fire);
         Assert.Contains(GUI.drawn, d => d.what == "29/90");
@@ -85,7 +83,7 @@ public class PlayerRotationTests
     public void RocketDestroysTheTankUntilTheRocketsRunOut()
     {
         Click("texRL");
-        Assert.Equal(new[] { "RL" }, Shown());
+        Assert.Equal(new[] { "RL" }, Scene.Shown());
         Run("aim MiniTank", Fire);
         Assert.Equal(1, player.counterRL);
         var rocket = GameObject.Find("Rocket(Clone)");
@@ -102,7 +100,7 @@ public class PlayerRotationTests
         Click("texDifGun");
         Click("texRL");
         Assert.Equal(player.WEAPON_TT, player.SelWeapon);
-        Assert.Equal(new[] { "GunTT" }, Shown());
+        Assert.Equal(new[] { "GunTT" }, Scene.Shown());
     }
 
     [Fact]
@@ -130,7 +128,7 @@ public class PlayerRotationTests
         Run("");
         Assert.Equal(10, camera.fieldOfView);
         Assert.Contains(GUI.drawn, d => d.what == "scope");
-        Assert.Equal(new[] { "GunMachine" }, Shown());
+        Assert.Equal(new[] { "GunMachine" }, Scene.Shown());
         Click("texSnipper");
         Run("");
         Assert.Equal(40, camera.fieldOfView);
@@ -145,10 +143,10 @@ public class PlayerRotationTests
         Click("texSecGun");
         FireMachineGun(30);
         Click("texDifGun");
-        Assert.Empty(Shown());
+        Assert.Empty(Scene.Shown());
         Run("wait 4");
         Click("texDifGun");
-        Assert.Equal(new[] { "GunTT" }, Shown());
+        Assert.Equal(new[] { "GunTT" }, Scene.Shown());
     }
 
     [Fact]
@@ -173,7 +171,7 @@ public class PlayerRotationTests
     public void DeathHidesTheWeaponsAndOffersARestart()
     {
         Run("health 0");
-        Assert.Empty(Shown());
+        Assert.Empty(Scene.Shown());
         Assert.True(PlayerRotation.isPause);
         Assert.Equal(new[] { "ad requested" }, Engine.log);
         Run("");
