@@ -337,10 +337,14 @@ public class PlayerRotation : MonoBehaviour
             GUI.Label(new Rect(SH * 0.16f, (SH * .525f), (SH * .25f), SH * .25f), "∞", guiSkin.customStyles[1]);
         }
         float healthBarWidth;
-        // A health of exactly 1000 counts as full and uses the 0..100 scale of currentHealth; any
-        // other value is read on a 0..1000 scale. With SH = 720, btnHealthWidth is 239, so a full
-        // bar is about 202 px and 500 health gives about 101 px.
-        if (SPlayerProperties.playerHealth == 1000) healthBarWidth = currentHealth / 100 * btnHealthWidth / 1.18f;
+        // A health of exactly 1000 counts as full and resets currentHealth to 100 on a 0..100
+        // scale; any other value is read on a 0..1000 scale. With SH = 720, btnHealthWidth is 239,
+        // so a full bar is about 202 px and 500 health gives about 101 px.
+        if (SPlayerProperties.playerHealth == 1000)
+        {
+            currentHealth = 100;
+            healthBarWidth = currentHealth / 100 * btnHealthWidth / 1.18f;
+        }
         else
         {
             currentHealth = SPlayerProperties.playerHealth;
@@ -479,8 +483,8 @@ public class PlayerRotation : MonoBehaviour
         {
             if (PlayerPrefs.GetString("SoundOn") == "True") AudioSource.PlayClipAtPoint(ReloadSound, transform.position);
             SPlayerProperties.GunMachine.GetComponent<Animation>().Play("Reload");
-            // The truncated int gives a reload lock of 3 to 4 seconds, not exactly 4. Firing, the
-            // sniper toggle and changeWeapon all check against it.
+            // The truncated int gives a reload lock of 3 to 4 seconds, not exactly 4. Firing and the
+            // sniper toggle check against it.
             timeReload = (int)(Time.time + 4);
             isReloadSec = true;
             // The reserve always drops by a full 30 while the magazine is refilled to 30.
@@ -501,10 +505,13 @@ public class PlayerRotation : MonoBehaviour
     
     /// <summary>
     /// This casts from the centre of the main camera's view and spawns an effect by collider name
-    /// or tag. The result is stored in the shared hit field.
+    /// or tag. The hit and the rocket are kept in locals, so a later shot cannot change what a
+    /// delayed rocket explosion targets or destroys.
     /// </summary>
     public virtual IEnumerator checkHit()
     {
+        RaycastHit hit;
+        GameObject prefebRL = this.prefebRL;
         GameObject metalEffect;
         GameObject woodEffect;
         GameObject terrainEffect;
@@ -589,7 +596,7 @@ public class PlayerRotation : MonoBehaviour
     }
     
     /// <summary>
-    /// All weapons are hidden first, so at most one is shown. The guns are not re-shown during the
+    /// All weapons are hidden first, so at most one is shown: the selected one, also during the
     /// reload lock.
     /// </summary>
     public virtual void changeWeapon()
@@ -603,14 +610,14 @@ public class PlayerRotation : MonoBehaviour
             isRL = true;
             SPlayerProperties.RL.SetActive(true);
         }
-        if (SelWeapon == WEAPON_GUN && !(Time.time <= timeReload))
+        if (SelWeapon == WEAPON_GUN)
         {
             // The choice is saved as 1 for the pistol and 2 for the machine gun.
             PlayerPrefs.SetInt("SelectedGun", 2);
             PlayerPrefs.Save();
             SPlayerProperties.GunMachine.SetActive(true);
         }
-        if (SelWeapon == WEAPON_TT && !(Time.time <= timeReload))
+        if (SelWeapon == WEAPON_TT)
         {
             PlayerPrefs.SetInt("SelectedGun", 1);
             PlayerPrefs.Save();

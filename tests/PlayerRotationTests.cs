@@ -89,12 +89,15 @@ public class PlayerRotationTests
         var rocket = GameObject.Find("Rocket(Clone)");
         Assert.Equal(player.transform.TransformDirection(new Vector3(0, 0, 5000)), rocket.GetComponent<Rigidbody>().force);
         Assert.False(player.rlRocket.activeSelf);
-        Run("wait 0.5");
+        // A machine-gun shot at the Tower before the explosion leaves the rocket's target alone.
+        Click("texSecGun");
+        Run("aim Tower", Fire, "wait 0.5");
         Assert.Contains("made Explosion(Clone)", Engine.log);
         Assert.Contains("destroyed MiniTank", Engine.log);
         // The rocket model is back once the one-second reload has passed.
         Run("wait 1");
         Assert.True(player.rlRocket.activeSelf);
+        Click("texRL");
         Run(Fire, "wait 1");
         Assert.False(player.rlRocket.activeSelf);
         Click("texDifGun");
@@ -113,11 +116,19 @@ public class PlayerRotationTests
         Run("health 400", "aim HealthKit", "wait 1", Fire);
         Assert.False(kit.activeSelf);
         Assert.Equal(1000, properties.playerHealth);
+        // The full bar fits its frame even after the damage.
+        Assert.Equal(GUI.drawn.Last(d => d.what == "clockBG").rect.width / 1.18f, GUI.drawn.Last(d => d.what == "clockFG").rect.width, 3);
         Run("aim Tower", "wait 1", Fire);
         Assert.Contains("made Wood(Clone)", Engine.log);
         Click("texRL");
-        Run("aim Apache(Clone)", Fire, "wait 0.5");
-        Assert.Contains("destroyed Apache(Clone)", Engine.log);
+        Run("aim Apache(Clone)", Fire);
+        var rocket = GameObject.Find("Rocket(Clone)");
+        // A second rocket before the first explodes: each explosion removes its own rocket.
+        Run("aim Container", "wait 0.4", Fire);
+        Assert.Equal(0, player.counterRL);
+        Run("wait 2");
+        Assert.False(GameObject.Find("Apache(Clone)"));
+        Assert.False(rocket);
     }
 
     [Fact]
@@ -138,13 +149,11 @@ public class PlayerRotationTests
     }
 
     [Fact]
-    public void ReloadLockKeepsTheGunsHidden()
+    public void GunChosenDuringTheReloadLockIsShown()
     {
         Click("texSecGun");
         FireMachineGun(30);
-        Click("texDifGun");
-        Assert.Empty(Scene.Shown());
-        Run("wait 4");
+        Assert.True(Time.time <= player.timeReload);
         Click("texDifGun");
         Assert.Equal(new[] { "GunTT" }, Scene.Shown());
     }
