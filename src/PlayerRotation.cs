@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine.UI;
 
 [Serializable()]
@@ -318,14 +316,14 @@ public class PlayerRotation : MonoBehaviour
                 }
             }
             // Remaining rockets are shown against a fixed "/10".
-            GUI.Label(new Rect(SH * .105f, (SH * .19f), (SH * .25f), SH * .25f), RuntimeServices.op_Addition(counterRL, "/10"), guiSkin.customStyles[0]);
+            GUI.Label(new Rect(SH * .105f, (SH * .19f), (SH * .25f), SH * .25f), counterRL + "/10", guiSkin.customStyles[0]);
 
             if (GUI.Button(new Rect(SH * .02f, (SH * .302f), (SH * .27f), SH * .11f), string.Empty, texSecGun))
             {
                 SelWeapon = WEAPON_GUN;
                 changeWeapon();
             }
-            GUI.Label(new Rect(SH * .08f, (SH * .36f), (SH * .25f), SH * .25f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(playerGunBurst, "/"), countReload), guiSkin.customStyles[0]);
+            GUI.Label(new Rect(SH * .08f, (SH * .36f), (SH * .25f), SH * .25f), playerGunBurst + "/" + countReload, guiSkin.customStyles[0]);
 
             if (GUI.Button(new Rect(SH * .02f, (SH * 0.472f), (SH * 0.27f), SH * 0.11f), string.Empty, texDifGun))
             {
@@ -333,7 +331,7 @@ public class PlayerRotation : MonoBehaviour
                 changeWeapon();
             }
             // The pistol shows only its magazine; its reserve is drawn as infinite.
-            GUI.Label(new Rect(SH * .105f, (SH * 0.53f), (SH * .25f), SH * .25f), RuntimeServices.op_Addition(DplayerGunBurst, "/"), guiSkin.customStyles[0]);
+            GUI.Label(new Rect(SH * .105f, (SH * 0.53f), (SH * .25f), SH * .25f), DplayerGunBurst + "/", guiSkin.customStyles[0]);
             GUI.Label(new Rect(SH * 0.16f, (SH * .525f), (SH * .25f), SH * .25f), "∞", guiSkin.customStyles[1]);
         }
         float healthBarWidth;
