@@ -205,7 +205,7 @@ public class PlayerRotation : MonoBehaviour
         GUI.skin = guiSkin;
 
         // The crosshair is hidden while dead or while scoped, since the scope texture replaces it.
-        if (!(SPlayerProperties.playerHealth <= 0) && !isSnipper) GUI.DrawTexture(new Rect((SW / 2) - (targetPointer.width / 3.7f), (SH / 2) - (targetPointer.height / 3.4f), (float)(targetPointer.width / 2), (float)(targetPointer.height / 2)), targetPointer);
+        if (!(SPlayerProperties.playerHealth <= 0) && !isSnipper) GUI.DrawTexture(new Rect((SW / 2) - (targetPointer.width / 3.7f), (SH / 2) - (targetPointer.height / 3.4f), targetPointer.width / 2, targetPointer.height / 2), targetPointer);
         if (SPlayerProperties.playerHealth <= 0)
         {
             GUI.DrawTexture(new Rect(SW * 0.2f, SH * .2f, SW * .6f, SH * .6f), texBGOver);
@@ -226,14 +226,14 @@ public class PlayerRotation : MonoBehaviour
         {
             // The helicopter audio follows the "SoundOn" preference. Only the exact strings "True"
             // and "False" change it; any other value leaves it as it is.
-            if (GameObject.Find("Apache(Clone)") && !((AudioSource)GameObject.Find("Apache(Clone)").GetComponent(typeof(AudioSource))).enabled && PlayerPrefs.GetString("SoundOn") == "True") ((AudioSource)GameObject.Find("Apache(Clone)").GetComponent(typeof(AudioSource))).enabled = true;
-            if ((PlayerPrefs.GetString("SoundOn") == "False") && GameObject.Find("Apache(Clone)")) ((AudioSource)GameObject.Find("Apache(Clone)").GetComponent(typeof(AudioSource))).enabled = false;
+            if (GameObject.Find("Apache(Clone)") && !GameObject.Find("Apache(Clone)").GetComponent<AudioSource>().enabled && PlayerPrefs.GetString("SoundOn") == "True") GameObject.Find("Apache(Clone)").GetComponent<AudioSource>().enabled = true;
+            if ((PlayerPrefs.GetString("SoundOn") == "False") && GameObject.Find("Apache(Clone)")) GameObject.Find("Apache(Clone)").GetComponent<AudioSource>().enabled = false;
             if (isSnipper)
             {
-                ((Camera)GetComponent(typeof(Camera))).fieldOfView = 10;
+                GetComponent<Camera>().fieldOfView = 10;
                 GUI.DrawTexture(new Rect(0, 0, SW, SH), snipper, ScaleMode.StretchToFill);
             }
-            else ((Camera)GetComponent(typeof(Camera))).fieldOfView = 40;
+            else GetComponent<Camera>().fieldOfView = 40;
             if (GUI.Button(new Rect(SW - (SH * .146f), (SH * .401f), (SH * .128f), SH * 0.128f), string.Empty, texSnipper))
             {
                 // The scope cannot be toggled during the reload lock. Toggling always selects the
@@ -366,7 +366,7 @@ public class PlayerRotation : MonoBehaviour
         if (isPause && !(SPlayerProperties.playerHealth <= 0) && !CharacterEnemyAI.isCheckPointsClear)
         {
             print("is pause");
-            if (GameObject.Find("Apache(Clone)")) ((AudioSource)GameObject.Find("Apache(Clone)").GetComponent(typeof(AudioSource))).enabled = false;
+            if (GameObject.Find("Apache(Clone)")) GameObject.Find("Apache(Clone)").GetComponent<AudioSource>().enabled = false;
             guiSkin.horizontalSlider.fixedWidth = btnHealthWidth;
             guiSkin.horizontalSlider.fixedHeight = btnHealthHeight;
             guiSkin.horizontalSliderThumb.fixedWidth = btnHealthWidth * 0.1f;
@@ -447,7 +447,7 @@ public class PlayerRotation : MonoBehaviour
             counterRL = counterRL - 1;
             prefebRLPartical.gameObject.SetActive(true);
             prefebRL = (GameObject)Instantiate(rlRocket, rlRocket.transform.position, rlRocket.transform.rotation);
-            ((Rigidbody)(prefebRL.GetComponent(typeof(Rigidbody)))).AddForce(transform.TransformDirection(new Vector3(0f, 0f, 5000f)));
+            prefebRL.GetComponent<Rigidbody>().AddForce(transform.TransformDirection(new Vector3(0f, 0f, 5000f)));
             if (rlGunBurst > 0)
             {
                 StartCoroutine(checkHit());
