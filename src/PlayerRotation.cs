@@ -183,12 +183,9 @@ public class PlayerRotation : MonoBehaviour
             return;
         if (!SPlayerProperties.GunMachine.GetComponent<Animation>().isPlaying && SelWeapon == WEAPON_GUN)
         {
-            float temp;
-            Vector3 temp2;
-            temp = character.transform.position.y;
-            temp2 = character.transform.position;
-            temp2.y = temp;
-            character.transform.position = temp2;
+            Vector3 position = character.transform.position;
+            position.y = character.transform.position.y;
+            character.transform.position = position;
         }
         if (SPlayerProperties.playerHealth <= 0)
         {
@@ -408,12 +405,9 @@ public class PlayerRotation : MonoBehaviour
             {
                 playerGunBurst--;
                 StartCoroutine(checkHit());
-                float temp;
-                Vector3 temp2;
-                temp = transform.position.y + .05f;
-                temp2 = character.transform.position;
-                temp2.y = temp;
-                character.transform.position = temp2;
+                Vector3 position = character.transform.position;
+                position.y = transform.position.y + .05f;
+                character.transform.position = position;
             }
             // The reload starts automatically once the magazine is empty and the reserve is above
             // zero.
@@ -430,12 +424,9 @@ public class PlayerRotation : MonoBehaviour
 
                 if (PlayerPrefs.GetString("SoundOn") == "True") AudioSource.PlayClipAtPoint(TTFireSound, transform.position);
                 StartCoroutine(checkHit());
-                float temp;
-                Vector3 temp2;
-                temp = transform.position.y + .5f;
-                temp2 = character.transform.position;
-                temp2.y = temp;
-                character.transform.position = temp2;
+                Vector3 position = character.transform.position;
+                position.y = transform.position.y + .5f;
+                character.transform.position = position;
                 DplayerGunBurst = DplayerGunBurst - 1;
             }
             // The pistol refills to 8 with no reserve to consume.
@@ -452,12 +443,9 @@ public class PlayerRotation : MonoBehaviour
             {
                 StartCoroutine(checkHit());
                 if (PlayerPrefs.GetString("SoundOn") == "True") AudioSource.PlayClipAtPoint(RLFireSound, transform.position);
-                float temp;
-                Vector3 temp2;
-                temp = transform.position.y + .05f;
-                temp2 = character.transform.position;
-                temp2.y = temp;
-                character.transform.position = temp2;
+                Vector3 position = character.transform.position;
+                position.y = transform.position.y + .05f;
+                character.transform.position = position;
                 rlGunBurst = rlGunBurst - 1;
             }
             if (rlGunBurst <= 0)
@@ -571,9 +559,7 @@ public class PlayerRotation : MonoBehaviour
                 explosion = (GameObject)Instantiate(prefabExplosion, hit.point, transform.rotation);
                 Destroy(explosion, 2);
                 Destroy(prefebRL, 1);
-                GameObject heli;
-                heli = GameObject.Find("Apache(Clone)");
-                Destroy(heli);
+                Destroy(GameObject.Find("Apache(Clone)"));
             }
             else if (hit.collider.tag == "Container")
             {
