@@ -619,7 +619,4 @@ public class PlayerRotation : MonoBehaviour
             Handheld.StartActivityIndicator();
         yield return new WaitForSeconds(0);
     }
-    public virtual void Main()
-    {
-    }
 }
