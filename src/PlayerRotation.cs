@@ -19,7 +19,7 @@ public class PlayerRotation : MonoBehaviour
     public GameObject prefebRLPartical;
     public GameObject gunFireFlamePos;
     public GameObject gunFireFlame;
-    private GameObject prefebRL;
+    private GameObject firedRocket;
     public GameObject prefabExplosion;
     public int playerGunBurst = 30;
     public int DplayerGunBurst = 8;
@@ -437,8 +437,8 @@ public class PlayerRotation : MonoBehaviour
             // A rocket is consumed before the burst check, so every call uses one.
             counterRL = counterRL - 1;
             prefebRLPartical.gameObject.SetActive(true);
-            prefebRL = (GameObject)Instantiate(rlRocket, rlRocket.transform.position, rlRocket.transform.rotation);
-            prefebRL.GetComponent<Rigidbody>().AddForce(transform.TransformDirection(new Vector3(0f, 0f, 5000f)));
+            firedRocket = (GameObject)Instantiate(rlRocket, rlRocket.transform.position, rlRocket.transform.rotation);
+            firedRocket.GetComponent<Rigidbody>().AddForce(transform.TransformDirection(new Vector3(0f, 0f, 5000f)));
             if (rlGunBurst > 0)
             {
                 StartCoroutine(checkHit());
@@ -497,7 +497,7 @@ public class PlayerRotation : MonoBehaviour
     public virtual IEnumerator checkHit()
     {
         RaycastHit hit;
-        GameObject prefebRL = this.prefebRL;
+        GameObject firedRocket = this.firedRocket;
         GameObject metalEffect;
         GameObject woodEffect;
         GameObject terrainEffect;
@@ -550,7 +550,7 @@ public class PlayerRotation : MonoBehaviour
                 yield return new WaitForSeconds(.5f);
                 explosion = (GameObject)Instantiate(prefabExplosion, hit.point, transform.rotation);
                 Destroy(explosion, 2);
-                Destroy(prefebRL, 1);
+                Destroy(firedRocket, 1);
                 Destroy(hit.collider.gameObject);
             }
             else if (hit.collider.tag == "Heli")
@@ -558,7 +558,7 @@ public class PlayerRotation : MonoBehaviour
                 yield return new WaitForSeconds(.5f);
                 explosion = (GameObject)Instantiate(prefabExplosion, hit.point, transform.rotation);
                 Destroy(explosion, 2);
-                Destroy(prefebRL, 1);
+                Destroy(firedRocket, 1);
                 Destroy(GameObject.Find("Apache(Clone)"));
             }
             else if (hit.collider.tag == "Container")
@@ -567,14 +567,14 @@ public class PlayerRotation : MonoBehaviour
                 // The container explosion is offset 10 units along world z from the hit point.
                 explosion = (GameObject)Instantiate(prefabExplosion, hit.point + new Vector3(0f, 0f, 10f), transform.rotation);
                 Destroy(explosion, 2);
-                Destroy(prefebRL, 1);
+                Destroy(firedRocket, 1);
             }
             else if (hit.collider.tag == "Tower" || hit.collider.tag == "Untagged" || hit.collider.tag == "Terrain")
             {
                 yield return new WaitForSeconds(.5f);
                 explosion = (GameObject)Instantiate(prefabExplosion, hit.point, transform.rotation);
                 Destroy(explosion, 2);
-                Destroy(prefebRL, 1);
+                Destroy(firedRocket, 1);
             }
         }
     }
